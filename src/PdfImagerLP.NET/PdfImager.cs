@@ -728,6 +728,11 @@ namespace TalvoDor.PdfImagerLP
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         protected static extern bool SetDefaultDllDirectories(uint dirFlags);
 
+        static PdfImager()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public PdfImager()
         {
             try
@@ -1920,7 +1925,7 @@ namespace TalvoDor.PdfImagerLP
         public int SetAlternateFont2(String originalFontName, String alternateFontName,
                         String fontWeight, string fontStyle, int always, int replace)
         {
-            return MlpSetAlternateFont(originalFontName, alternateFontName, always);
+            return MlpSetAlternateFont2(originalFontName, alternateFontName, fontWeight, fontStyle, always, replace);
         }
 
         //-----------------------------------------------------変換
@@ -2986,7 +2991,8 @@ namespace TalvoDor.PdfImagerLP
             bool enableFlag
         )
         {
-            SetCallbackFunc(CallbackMode.PAGE_PICT_CREATED_CB, 0, new PagePictCreatedCB(PagePictCreated));
+            _pagePictCreated = new PagePictCreatedCB(PagePictCreated);
+            SetCallbackFunc(CallbackMode.PAGE_PICT_CREATED_CB, 0, _pagePictCreated);
 
             SetPicture(PictureOpt.PAGE_PICT_CREATED_ENABLE_CALLBACK, enableFlag ? 1 : 0);
 
@@ -3051,6 +3057,7 @@ namespace TalvoDor.PdfImagerLP
 
         #region IDisposable Support
         private bool _disposed = false;
+        private PagePictCreatedCB _pagePictCreated;
 
         public void Dispose()
         {

@@ -178,6 +178,64 @@ namespace TalvoDor.PdfImagerLP
         ONE_PAGE_CREATED_CALLBACK_ENABLE,
     }
 
+    public enum LibraryOpt
+    {
+        LOGICAL_CPU_COUNT = 101,
+        THREAD_SPLIT_PAGE,
+        THREAD_SPLIT_PAGE_COUNT,
+        THREAD_EACH_PAGE,
+        THREAD_EACH_PAGE_COUNT,
+    }
+
+    public enum DocumentOpt
+    {
+        PDF_VERSION = 1201,
+        ENCRYPTED_KEY_LENGTH = 1202,
+        HAS_FORM = 1203,
+        HAS_COMMENT = 1205,
+        HAS_EMBEDDED_FILE = 1207,
+        FILE_NAME = 1211,
+        DISPLAY_TITLEBAR_FLAG = 1214,
+        HIDE_TOOLBAR_FLAG = 1215,
+        HIDE_MENUBAR_FLAG = 1216,
+        ACCESS_REQUIRE_PASSWORD_FLAG = 1217,
+        LOCAL_PATH = 1218,
+    }
+
+    public enum BoundaryBox
+    {
+        MEDIA_BOX = 0,
+        CROP_BOX,
+        BLEED_BOX,
+        TRIM_BOX,
+        ART_BOX,
+    }
+
+    public enum CanvasOrigin
+    {
+        TOP_LEFT = 0,
+        TOP_CENTER,
+        TOP_RIGHT,
+        CENTER_LEFT,
+        CENTER,
+        CENTER_RIGHT,
+        BOTTOM_LEFT,
+        BOTTOM_CENTER,
+        BOTTOM_RIGHT,
+    }
+
+    public enum Cid0GlyphMode
+    {
+        CID0_GLYPH_DRAW = 0,
+        CID0_GLYPH_NOT_DRAW,
+        CID0_GLYPH_NOTDEF,
+    }
+
+    public enum CallbackMode
+    {
+        PAGE_PICT_CREATED_CB = 6,
+    }
+
     public enum PictureUnit
     {
         /// <summary>単位：par 1pixel=1par</summary>
