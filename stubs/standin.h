@@ -74,6 +74,7 @@ struct Picture {
     int width = 0, height = 0, channels = 0, page = 0;
     std::vector<unsigned char> pixels;   // rows top down, no padding
 };
+int pageRotation(QPDFPageObjectHelper& p);
 int pictureOf(int pageNum, int dpi, bool withAlpha, Picture& out);
 void pagePictCreated(int index, int pageNumber, int error, bool severalPages);
 
