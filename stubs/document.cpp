@@ -558,13 +558,6 @@ EXPORT int MlpRemovePage(int n)
     return 0;
 }
 
-static int writeFile(const std::string& path, const std::string& bytes)
-{
-    std::ofstream f(path, std::ios::binary);
-    f.write(bytes.data(), bytes.size());
-    return f ? 0 : FILE_COULDNT_CREATE;
-}
-
 static int writeWhole(const std::string& path)
 {
     try {

@@ -72,11 +72,19 @@ QPDFPageObjectHelper* page(int n);
 // pictures
 struct Picture {
     int width = 0, height = 0, channels = 0, page = 0;
+    bool alpha = false, cmyk = false, bitonal = false;
     std::vector<unsigned char> pixels;   // rows top down, no padding
 };
 int pageRotation(QPDFPageObjectHelper& p);
-int pictureOf(int pageNum, int dpi, bool withAlpha, Picture& out);
-void pagePictCreated(int index, int pageNumber, int error, bool severalPages);
+
+// encoding (encode.cpp): kinds of picture file
+enum Kind { PNG, JPEG, TIFF, BMP, SVG, UNKNOWN };
+Kind kindOf(const std::string& pathOrFormat);
+void rgbaAt(const Picture& p, size_t pixel, unsigned char rgba[4]);
+int encode(const std::vector<Picture>& pages, Kind kind, int quality, std::string& out);
+int writeFile(const std::string& path, const std::string& bytes);
+// decodes a PNG or JPEG file into RGBA pixels
+bool decodeRgba(const std::string& path, Picture& out);
 
 } // namespace standin
 
