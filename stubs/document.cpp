@@ -173,6 +173,7 @@ EXPORT int MlpOpenNewDoc(float w, float h, int r, void*)
     if (w <= 0 || h <= 0 || r % 90 != 0) return code(INVALID_ARG_VALUE);
     doc = std::make_unique<Document>();
     doc->pdf = std::make_shared<QPDF>();
+    doc->pdf->setSuppressWarnings(true);
     doc->pdf->emptyPDF();
     QPDFPageDocumentHelper(*doc->pdf).addPage(newPage(*doc->pdf, w, h, r), false);
     refreshPages();

@@ -160,8 +160,7 @@ int setPicture(int c, int v1, int v2)
 void closeAll()
 {
     closeDocument();
-    freePictures();
-    freePanel();
+    clearPictureState();
     settings.clear();
 }
 

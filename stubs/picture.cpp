@@ -31,6 +31,15 @@ void freePanel()
     panelMade = false;
 }
 
+void clearPictureState()
+{
+    freePictures();
+    freePanel();
+    pagePictCreatedCB = nullptr;
+    imageWatermarks.clear();
+    textWatermarks.clear();
+}
+
 // the page's size in points: the crop box (or the box chosen), user unit, rotation
 static int pageSize(QPDFPageObjectHelper& p, double& pw, double& ph, bool& turned)
 {
@@ -355,23 +364,25 @@ static Picture* memPictureOfPage(int pageNum)
     return nullptr;
 }
 
-static int pictureSizeOf(Picture* p, uint64_t* size)
+// missing: the code when there is no such picture
+static int pictureSizeOf(Picture* p, int missing, uint64_t* size)
 {
     *size = 0;
     GATE;
     if (memPictures.empty()) return code(INVALID_CMD);
-    if (!p) return code(INVALID_ARG_VALUE);
+    if (!p) return code(missing);
     *size = p->pixels.size();
     return 0;
 }
 
-static int copyPicture(Picture* p, unsigned char* pixels, uint64_t size, int* w, int* h, int* n, int* pageNum)
+static int copyPicture(Picture* p, int missing, unsigned char* pixels, uint64_t size, int* w, int* h, int* n, int* pageNum)
 {
     *w = *h = *n = 0;
     if (pageNum) *pageNum = 0;
     GATE;
     if (memPictures.empty()) return code(INVALID_CMD);
-    if (!p || pixels == nullptr || size < p->pixels.size()) return code(INVALID_ARG_VALUE);
+    if (!p) return code(missing);
+    if (pixels == nullptr || size < p->pixels.size()) return code(INVALID_ARG_VALUE);
     std::memcpy(pixels, p->pixels.data(), p->pixels.size());
     *w = p->width;
     *h = p->height;
@@ -380,17 +391,21 @@ static int copyPicture(Picture* p, unsigned char* pixels, uint64_t size, int* w,
     return 0;
 }
 
-EXPORT int MlpGetPictSizeFromMemIndex(int index, uint64_t* size) { return pictureSizeOf(memPictureOfIndex(index), size); }
-EXPORT int MlpGetPictSizeFromMemPage(int n, uint64_t* size) { return pictureSizeOf(memPictureOfPage(n), size); }
+EXPORT int MlpGetPictSizeFromMemIndex(int index, uint64_t* size)
+{
+    return pictureSizeOf(memPictureOfIndex(index), INVALID_ARG_VALUE, size);
+}
+
+EXPORT int MlpGetPictSizeFromMemPage(int n, uint64_t* size) { return pictureSizeOf(memPictureOfPage(n), NO_DATA, size); }
 
 EXPORT int MlpGetPictFromMemIndexWithSize(int index, unsigned char* pixels, uint64_t size, int* w, int* h, int* n, int* pageNum)
 {
-    return copyPicture(memPictureOfIndex(index), pixels, size, w, h, n, pageNum);
+    return copyPicture(memPictureOfIndex(index), INVALID_ARG_VALUE, pixels, size, w, h, n, pageNum);
 }
 
 EXPORT int MlpGetPictFromMemPageWithSize(int pageNum, unsigned char* pixels, uint64_t size, int* w, int* h, int* n)
 {
-    return copyPicture(memPictureOfPage(pageNum), pixels, size, w, h, n, nullptr);
+    return copyPicture(memPictureOfPage(pageNum), NO_DATA, pixels, size, w, h, n, nullptr);
 }
 
 EXPORT void MlpUnlock() {}

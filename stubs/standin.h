@@ -63,6 +63,8 @@ std::string toUtf16le(const std::string& utf8);
 void closeDocument();
 void freePictures();
 void freePanel();
+// frees the pictures and the panel, and forgets the callback and the watermarks
+void clearPictureState();
 bool fileExists(const std::string& path);
 std::string readFile(const std::string& path, bool& ok);
 
