@@ -17,7 +17,7 @@
 namespace standin {
 
 std::unique_ptr<Document> doc;
-static bool incrementalUpdate = false;
+bool incrementalUpdate = false;
 static std::vector<QPDFFormFieldObjectHelper> formFields;
 static size_t nextField = 0;
 static std::string fieldName, fieldValue, outBytes;
@@ -606,7 +606,7 @@ static int writeIncremental(const std::string& path)
             d.replaceKey("/Length", QPDFObjectHandle::newInteger((long long)raw->getSize()));
             out += d.unparse() + "\nstream\n" + std::string((const char*)raw->getBuffer(), raw->getSize()) + "\nendstream\n";
         } else {
-            out += o.unparse() + "\n";
+            out += o.unparseResolved() + "\n";
         }
         out += "endobj\n";
     }

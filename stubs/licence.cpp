@@ -162,6 +162,7 @@ void closeAll()
     closeDocument();
     clearPictureState();
     settings.clear();
+    incrementalUpdate = false;
 }
 
 } // namespace standin

@@ -51,6 +51,7 @@ struct Document {
     std::vector<QPDFPageObjectHelper> pages;
 };
 extern std::unique_ptr<Document> doc;
+extern bool incrementalUpdate;
 
 // settings table, keyed by PictureOpt code
 extern std::map<int, int> settings;
