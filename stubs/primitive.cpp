@@ -32,13 +32,16 @@ struct Interface {
     std::vector<XrefEntry> xref;
 };
 
-std::set<Interface*> interfaces;
+// the handles are numbers never given twice, so that a late second close finds nothing
+std::map<uintptr_t, std::unique_ptr<Interface>> interfaces;
+uintptr_t lastHandle = 0;
 std::mutex interfacesLock;
 
 Interface* find(void* h)
 {
     std::lock_guard<std::mutex> lock(interfacesLock);
-    return interfaces.count((Interface*)h) ? (Interface*)h : nullptr;
+    auto i = interfaces.find((uintptr_t)h);
+    return i == interfaces.end() ? nullptr : i->second.get();
 }
 
 struct Handle { const Held* obj; };
@@ -194,15 +197,15 @@ EXPORT void* PrmOpenInterfaceA(const char* path, const char* password)
         return nullptr;
     }
     std::lock_guard<std::mutex> lock(interfacesLock);
-    interfaces.insert(I.get());
-    return I.release();
+    interfaces[++lastHandle] = std::move(I);
+    return (void*)lastHandle;
 }
 
 // a second close, or 0, does nothing
 EXPORT void PrmCloseInterface(void* h)
 {
     std::lock_guard<std::mutex> lock(interfacesLock);
-    if (interfaces.erase((Interface*)h)) delete (Interface*)h;
+    interfaces.erase((uintptr_t)h);
 }
 
 EXPORT int PrmDocumentToFileA(void* h, const char* path)
