@@ -559,10 +559,11 @@ EXPORT int MlpRemovePage(int n)
     return 0;
 }
 
-static int writeWhole(const std::string& path)
+// written in memory first, so that the file may be the one the document was read from
+int standin::writePdf(QPDF& pdf, const std::string& path)
 {
     try {
-        QPDFWriter w(*doc->pdf);
+        QPDFWriter w(pdf);
         w.setOutputMemory();
         w.write();
         auto b = w.getBufferSharedPointer();
@@ -571,6 +572,8 @@ static int writeWhole(const std::string& path)
         return FILE_COULDNT_CREATE;
     }
 }
+
+static int writeWhole(const std::string& path) { return writePdf(*doc->pdf, path); }
 
 static std::string pad(long long v, int width)
 {

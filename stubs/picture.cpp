@@ -3,7 +3,6 @@
 // encoding and every buffer are computed for real; an image watermark is painted on it.
 #include "standin.h"
 #include <qpdf/QPDFPageDocumentHelper.hh>
-#include <qpdf/QPDFWriter.hh>
 #include <qpdf/QUtil.hh>
 #include <cmath>
 #include <cstdlib>
@@ -653,11 +652,7 @@ static int imagePdf(const std::vector<int>& pages, int dpi, int quality, const s
             pg.replaceKey("/Contents", QPDFObjectHandle::newStream(&out, "q " + ws + " 0 0 " + hs + " 0 0 cm /Im0 Do Q"));
             helper.addPage(QPDFPageObjectHelper(out.makeIndirectObject(pg)), false);
         }
-        QPDFWriter writer(out);
-        writer.setOutputMemory();
-        writer.write();
-        auto b = writer.getBufferSharedPointer();
-        return writeFile(path, std::string((const char*)b->getBuffer(), b->getSize()));
+        return writePdf(out, path);
     } catch (std::exception&) {
         return FILE_COULDNT_CREATE;
     }

@@ -62,6 +62,7 @@ int code(int mlp);
 std::string utf8(const char16_t* s);
 std::string toUtf16le(const std::string& utf8);
 void closeDocument();
+int writePdf(QPDF& pdf, const std::string& path);
 void freePictures();
 void freePanel();
 // frees the pictures and the panel, and forgets the callback and the watermarks
