@@ -17,7 +17,7 @@ Kind kindOf(const std::string& pathOrFormat)
     std::string e = pathOrFormat.substr(pathOrFormat.find_last_of('.') + 1);
     for (auto& c : e) c = (char)tolower(c);
     return e == "png" ? PNG : (e == "jpg" || e == "jpeg") ? JPEG : (e == "tif" || e == "tiff") ? TIFF
-        : e == "bmp" ? BMP : e == "svg" ? SVG : UNKNOWN;
+        : e == "bmp" ? BMP : UNKNOWN;
 }
 
 int writeFile(const std::string& path, const std::string& bytes)

@@ -183,15 +183,22 @@ static std::vector<int> pageList(const std::string& list)
     return r;
 }
 
-static int writePictures(const std::vector<int>& pages, int dpi, int quality, const std::string& path, bool tiffOnly)
+// the pages' pictures encoded (several pages only into TIFF)
+static int encodePages(const std::vector<int>& pages, int dpi, int quality, Kind kind, std::string& bytes)
 {
-    Kind kind = kindOf(path);
-    if (kind == UNKNOWN || kind == SVG || (tiffOnly && kind != TIFF)) return INVALID_PICTURE_TYPE;
+    if (kind == UNKNOWN) return INVALID_PICTURE_TYPE;
     if (quality < 0 || quality > 100) return INVALID_QUALITY;
     std::vector<Picture> pics;
     if (int rc = makePictures(pages, dpi, kind == PNG, pics)) return rc;
+    return encode(pics, kind, quality, bytes);
+}
+
+static int writePictures(const std::vector<int>& pages, int dpi, int quality, const std::string& path, bool tiffOnly)
+{
+    Kind kind = kindOf(path);
+    if (tiffOnly && kind != TIFF) return INVALID_PICTURE_TYPE;
     std::string bytes;
-    if (int rc = encode(pics, kind, quality, bytes)) return rc;
+    if (int rc = encodePages(pages, dpi, quality, kind, bytes)) return rc;
     return writeFile(path, bytes);
 }
 
@@ -258,7 +265,7 @@ EXPORT int MlpCreateAllToPictW(const char16_t* fn)
     GATE;
     std::string path = utf8(fn);
     Kind kind = kindOf(path);
-    if (kind == UNKNOWN || kind == SVG) return code(INVALID_PICTURE_TYPE);
+    if (kind == UNKNOWN) return code(INVALID_PICTURE_TYPE);
     std::vector<Picture> pics;
     if (int rc = makePictures(range(1, doc ? (int)doc->pages.size() : 0), 0, kind == PNG, pics)) return code(rc);
     Picture all = pics[0];
@@ -302,12 +309,7 @@ EXPORT int MlpPageToPictDataA(int n, int dpi, int quality, const char* format, u
     *size = 0;
     *data = nullptr;
     GATE;
-    Kind kind = kindOf(format ? format : "");
-    if (kind == UNKNOWN || kind == SVG) return code(INVALID_PICTURE_TYPE);
-    if (quality < 0 || quality > 100) return code(INVALID_QUALITY);
-    std::vector<Picture> pics;
-    if (int rc = makePictures({ n }, dpi, kind == PNG, pics)) return code(rc);
-    if (int rc = encode(pics, kind, quality, pictData)) return code(rc);
+    if (int rc = encodePages({ n }, dpi, quality, kindOf(format ? format : ""), pictData)) return code(rc);
     *size = pictData.size();
     *data = pictData.data();
     return 0;
@@ -454,7 +456,7 @@ EXPORT int MlpCreatePictFromMemPage(int n, const char* path)
     Picture* p = memPictureOfPage(n);
     if (!p) return code(INVALID_PAGE_NUMBER);
     Kind kind = kindOf(path ? path : "");
-    if (kind == UNKNOWN || kind == SVG) return code(INVALID_PICTURE_TYPE);
+    if (kind == UNKNOWN) return code(INVALID_PICTURE_TYPE);
     Picture pic = *p;
     if (pic.alpha && kind != PNG && kind != TIFF) {
         pic.channels -= 1;
@@ -591,7 +593,7 @@ EXPORT int MlpPanelToFile(const char* path)
     GATE;
     if (!panelMade) return code(INVALID_CMD);
     Kind kind = kindOf(path ? path : "");
-    if (kind == UNKNOWN || kind == SVG) return code(INVALID_PICTURE_TYPE);
+    if (kind == UNKNOWN) return code(INVALID_PICTURE_TYPE);
     std::string bytes;
     if (int rc = encode({ panel }, kind, 0, bytes)) return code(rc);
     return code(writeFile(path, bytes));

@@ -82,7 +82,7 @@ struct Picture {
 int pageRotation(QPDFPageObjectHelper& p);
 
 // encoding (encode.cpp): kinds of picture file
-enum Kind { PNG, JPEG, TIFF, BMP, SVG, UNKNOWN };
+enum Kind { PNG, JPEG, TIFF, BMP, UNKNOWN };
 Kind kindOf(const std::string& pathOrFormat);
 void rgbaAt(const Picture& p, size_t pixel, unsigned char rgba[4]);
 int encode(const std::vector<Picture>& pages, Kind kind, int quality, std::string& out);
