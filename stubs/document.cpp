@@ -9,14 +9,17 @@
 #include <qpdf/QPDFWriter.hh>
 #include <qpdf/QUtil.hh>
 #include <algorithm>
+#include <cctype>
 #include <cmath>
 #include <cstring>
 #include <fstream>
 #include <set>
+#include <sstream>
 
 namespace standin {
 
-std::unique_ptr<Document> doc;
+// never destroyed: at exit, qpdf's own statics (its crypto) may be gone before an open document
+std::unique_ptr<Document>& doc = *new std::unique_ptr<Document>();
 bool incrementalUpdate = false;
 static std::vector<QPDFFormFieldObjectHelper> formFields;
 static size_t nextField = 0;
@@ -220,6 +223,8 @@ static int documentInt(int cmd)
     switch (cmd) {
     case 1201: {
         std::string v = q.getPDFVersion();
+        QPDFObjectHandle later = root().getKey("/Version");
+        if (later.isName() && later.getName().substr(1) > v) v = later.getName().substr(1);
         return (v[0] - '0') * 10 + (v.size() > 2 ? v[2] - '0' : 0);
     }
     case 1202: {
@@ -293,6 +298,16 @@ EXPORT int MlpGetMetadata(const char** meta)
 // ------------------------------------------------------------ form fields
 struct FormData { int result; const char* name; const char* value; };
 
+// a string, a name without its slash, or an array's values joined with a comma
+static std::string valueText(QPDFObjectHandle v)
+{
+    if (v.isName()) return v.getName().substr(1);
+    if (!v.isArray()) return v.isString() ? v.getUTF8Value() : "";
+    std::string s;
+    for (auto& i : v.aitems()) s += "," + valueText(i);
+    return s.substr(std::min<size_t>(1, s.size()));
+}
+
 static void formData(FormData* data)
 {
     if (!doc || nextField >= formFields.size()) {
@@ -300,7 +315,7 @@ static void formData(FormData* data)
         return;
     }
     fieldName = formFields[nextField].getFullyQualifiedName();
-    fieldValue = formFields[nextField++].getValueAsString();
+    fieldValue = valueText(formFields[nextField++].getValue());
     *data = { 0, fieldName.c_str(), fieldValue.c_str() };
 }
 
@@ -359,7 +374,7 @@ static int boundary(int pageNum, int kind, bool raw, float* uu, float* l, float*
     } else {
         box = kind == 0 ? p->getMediaBox() : kind == 1 ? p->getCropBox() : kind == 2 ? p->getBleedBox()
             : kind == 3 ? p->getTrimBox() : p->getArtBox();
-        if (!box.isRectangle()) box = p->getCropBox(false, true);
+        if (!box.isRectangle()) box = p->getCropBox();
     }
     if (!boxOf(box, l, b, r, t)) return code(NO_DATA);
     QPDFObjectHandle unit = p->getObjectHandle().getKey("/UserUnit");
@@ -501,6 +516,22 @@ static bool embedded(QPDFObjectHandle font)
     return fd.hasKey("/FontFile") || fd.hasKey("/FontFile2") || fd.hasKey("/FontFile3");
 }
 
+// adds each font of a /Font dictionary that the list does not hold yet
+static void addFonts(QPDFObjectHandle fonts, std::vector<std::pair<int, int>>& kinds)
+{
+    if (!fonts.isDictionary()) return;
+    for (auto& item : fonts.ditems()) {
+        QPDFObjectHandle f = item.second;
+        std::string base = f.getKey("/BaseFont").isName() ? f.getKey("/BaseFont").getName().substr(1) : item.first.substr(1);
+        if (std::find(fontNames.begin(), fontNames.end(), base) != fontNames.end()) continue;
+        std::string s = f.getKey("/Subtype").isName() ? f.getKey("/Subtype").getName() : "";
+        int type = (s == "/Type1" || s == "/MMType1") ? 1 : s == "/TrueType" ? 2 : s == "/Type0" ? 3 : s == "/Type3" ? 4 : 0;
+        bool emb = type == 3 ? embedded(f.getKey("/DescendantFonts").getArrayItem(0)) : embedded(f);
+        fontNames.push_back(base);
+        kinds.push_back({ emb, type });
+    }
+}
+
 EXPORT int MlpGetFontListCS(FontList** out)
 {
     *out = nullptr;
@@ -509,18 +540,11 @@ EXPORT int MlpGetFontListCS(FontList** out)
     fontNames.clear();
     std::vector<std::pair<int, int>> kinds;
     for (auto& p : doc->pages) {
-        QPDFObjectHandle fonts = p.getAttribute("/Resources", false).getKey("/Font");
-        if (!fonts.isDictionary()) continue;
-        for (auto& item : fonts.ditems()) {
-            QPDFObjectHandle f = item.second;
-            std::string base = f.getKey("/BaseFont").isName() ? f.getKey("/BaseFont").getName().substr(1) : item.first.substr(1);
-            if (std::find(fontNames.begin(), fontNames.end(), base) != fontNames.end()) continue;
-            std::string s = f.getKey("/Subtype").isName() ? f.getKey("/Subtype").getName() : "";
-            int type = (s == "/Type1" || s == "/MMType1") ? 1 : s == "/TrueType" ? 2 : s == "/Type0" ? 3 : s == "/Type3" ? 4 : 0;
-            bool emb = type == 3 ? embedded(f.getKey("/DescendantFonts").getArrayItem(0)) : embedded(f);
-            fontNames.push_back(base);
-            kinds.push_back({ emb, type });
-        }
+        addFonts(p.getAttribute("/Resources", false).getKey("/Font"), kinds);
+        // and the fonts of the form XObjects that the page uses
+        p.forEachFormXObject(true, [&](QPDFObjectHandle& x, QPDFObjectHandle&, std::string const&) {
+            addFonts(x.getDict().getKey("/Resources").getKey("/Font"), kinds);
+        });
     }
     fontList.clear();
     for (size_t i = 0; i < fontNames.size(); ++i) {
@@ -653,22 +677,43 @@ EXPORT int MlpCountDocumentUpdates()
     if (!doc) return code(FILE_NOT_OPENED);
     int n = 0;
     for (size_t at = 0; (at = doc->bytes.find("startxref", at)) != std::string::npos; at += 9) ++n;
-    return n;
+    // a linearized file's first-page section (its first object holds /Linearized) is no revision
+    size_t first = doc->bytes.find("endobj");
+    return n - (n > 1 && first < 1024 && doc->bytes.substr(0, first).find("/Linearized") != std::string::npos);
 }
 
-// sets the /DA of each FreeText annotation
+// the colour operators of a /DA, each with its operands
+static std::string daColour(const std::string& da)
+{
+    std::istringstream in(da);
+    std::string token, operands, colour;
+    while (in >> token) {
+        if (!std::isalpha((unsigned char)token[0])) {
+            operands += " " + token;
+            continue;
+        }
+        if (token == "g" || token == "rg" || token == "k") colour += operands + " " + token;
+        operands.clear();
+    }
+    return colour;
+}
+
+// sets the /DA of each FreeText annotation; with no colour given, its colour stays
 EXPORT int MlpAlternateAnnotFreeText(const char* fontName, float fontSize, int n, const float* colors)
 {
     GATE;
     if (!doc) return code(FILE_NOT_OPENED);
     if (n < 0 || fontSize < 0) return 0;
     if (n > 4 || n == 2 || fontName == nullptr || *fontName == '\0') return code(INVALID_ARG_VALUE);
-    std::string da = "/" + std::string(fontName) + " " + QUtil::double_to_string(fontSize) + " Tf";
-    for (int i = 0; i < n; ++i) da += " " + QUtil::double_to_string(colors[i]);
-    da += n == 1 ? " g" : n == 3 ? " rg" : n == 4 ? " k" : "";
+    std::string da = QPDFObjectHandle::newName("/" + std::string(fontName)).unparse() + " "
+        + QUtil::double_to_string(fontSize) + " Tf", colour;
+    for (int i = 0; i < n; ++i) colour += " " + QUtil::double_to_string(colors[i]);
+    colour += n == 1 ? " g" : n == 3 ? " rg" : n == 4 ? " k" : "";
     for (auto& p : doc->pages) {
         for (auto& a : p.getAnnotations("/FreeText")) {
-            a.getObjectHandle().replaceKey("/DA", QPDFObjectHandle::newString(da));
+            QPDFObjectHandle old = a.getObjectHandle().getKey("/DA");
+            std::string kept = n == 0 && old.isString() ? daColour(old.getStringValue()) : colour;
+            a.getObjectHandle().replaceKey("/DA", QPDFObjectHandle::newString(da + kept));
         }
     }
     return 1;

@@ -46,8 +46,8 @@ static int pageSize(QPDFPageObjectHelper& p, double& pw, double& ph, bool& turne
     for (int b = PICTURE_USE_MEDIABOX; b <= PICTURE_USE_ARTBOX; ++b) {
         if (setting(b, 0)) box = b;
     }
-    QPDFObjectHandle rect = box == 20 ? p.getMediaBox() : box == 22 ? p.getBleedBox(false, true)
-        : box == 23 ? p.getTrimBox(false, true) : box == 24 ? p.getArtBox(false, true) : p.getCropBox(false, true);
+    QPDFObjectHandle rect = box == 20 ? p.getMediaBox() : box == 22 ? p.getBleedBox()
+        : box == 23 ? p.getTrimBox() : box == 24 ? p.getArtBox() : p.getCropBox();
     if (!rect.isRectangle()) return PDF_PARSE_ERROR;
     auto r = rect.getArrayAsRectangle();
     QPDFObjectHandle unit = p.getObjectHandle().getKey("/UserUnit");

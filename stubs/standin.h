@@ -50,7 +50,7 @@ struct Document {
     bool userPasswordNeeded = false;
     std::vector<QPDFPageObjectHelper> pages;
 };
-extern std::unique_ptr<Document> doc;
+extern std::unique_ptr<Document>& doc;
 extern bool incrementalUpdate;
 
 // settings table, keyed by PictureOpt code

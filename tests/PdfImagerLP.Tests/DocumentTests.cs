@@ -104,9 +104,9 @@ namespace TalvoDor.PdfImagerLP.Tests
                 DocumentOpt.HAS_COMMENT, DocumentOpt.HAS_EMBEDDED_FILE, DocumentOpt.DISPLAY_TITLEBAR_FLAG,
                 DocumentOpt.HIDE_TOOLBAR_FLAG, DocumentOpt.HIDE_MENUBAR_FLAG, DocumentOpt.ACCESS_REQUIRE_PASSWORD_FLAG };
             var values = codes.Select(c => { imager.GetDocumentInfo(c, out int v); return v; }).ToArray();
-            Assert.Equal(new[] { 17, 0, 1, 1, 1, 1, 1, 0, 0 }, values);
+            Assert.Equal(new[] { 20, 0, 1, 1, 1, 1, 1, 0, 0 }, values);
             Assert.Equal(0, imager.GetDocumentInfo(1201, out int version));
-            Assert.Equal(17, version);
+            Assert.Equal(20, version);
 
             imager.GetDocumentInfo(DocumentOpt.FILE_NAME, out byte[] name);
             imager.GetDocumentInfo(DocumentOpt.LOCAL_PATH, out byte[] path);
@@ -139,9 +139,12 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.OpenDoc(TestPdf.Write(TestPdf.Sample()));
             var first = imager.InteractiveFormFirstData();
             var second = imager.InteractiveFormNextData();
+            var box = imager.InteractiveFormNextData();
+            var list = imager.InteractiveFormNextData();
             var end = imager.InteractiveFormNextData();
             Assert.Equal((0, "name", "Taro"), (first.Result, first.Name, first.Value));
             Assert.Equal((0, "address.city", "Kyoto"), (second.Result, second.Name, second.Value));
+            Assert.Equal(("agree", "Yes", "pick", "a,b"), (box.Name, box.Value, list.Name, list.Value));
             Assert.Equal(-25, end.Result);
             imager.CloseDoc();
             imager.OpenNewDoc(100, 100, 0);
@@ -155,6 +158,8 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.OpenDoc(TestPdf.Write(TestPdf.Sample()));
             imager.GetPageBoundary(1, BoundaryBox.CROP_BOX, out float unit, out float l, out float b, out float r, out float t);
             Assert.Equal((1f, 0f, 0f, 612f, 792f), (unit, l, b, r, t));
+            // reading the picture's size adds no crop box
+            Assert.Equal(612, imager.GetPicturePixelX(1));
             Assert.Equal(-25, imager.GetPageRawBoundary(1, BoundaryBox.CROP_BOX, out _, out _, out _, out _, out _));
             Assert.Equal(0, imager.GetPageRawBoundary(1, BoundaryBox.MEDIA_BOX, out _, out _, out _, out r, out _));
             Assert.Equal(612f, r);
@@ -208,7 +213,7 @@ namespace TalvoDor.PdfImagerLP.Tests
         {
             imager.OpenDoc(TestPdf.Write(TestPdf.Sample()));
             var fonts = imager.GetFontList().Select(f => (f.Name, f.Type, f.EmbedFlg)).ToArray();
-            Assert.Equal(new[] { ("Helvetica", 1, 0), ("Embedded", 2, 1), ("Composite", 3, 1) }, fonts);
+            Assert.Equal(new[] { ("Helvetica", 1, 0), ("Embedded", 2, 1), ("Composite", 3, 1), ("InForm", 1, 0) }, fonts);
             imager.CloseDoc();
             imager.OpenNewDoc(100, 100, 0);
             Assert.Empty(imager.GetFontList());

@@ -85,6 +85,10 @@ namespace TalvoDor.PdfImagerLP.Tests
             Reopen(Out("whole.pdf"));
             Assert.Equal(1, imager.CountDocumentUpdates());
             imager.CloseDoc();
+            // a linearized file's first-page section is no revision
+            imager.OpenDoc(TestPdf.Write(TestPdf.Linearized()));
+            Assert.Equal(1, imager.CountDocumentUpdates());
+            imager.CloseDoc();
         }
 
         [Fact]
@@ -93,9 +97,10 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.OpenDoc(sample);
             Assert.Equal(0, imager.AlternateAnnotFreeText());
             Assert.Equal(-22, imager.AlternateAnnotFreeText("Helv", 12, new double[5]));
-            Assert.Equal(1, imager.AlternateAnnotFreeText("HeiseiMin-W3", 9.5));
+            // the font is written as a name; with no colour given, the annotation's colour stays
+            Assert.Equal(1, imager.AlternateAnnotFreeText("MS Gothic", 9.5));
             imager.SavePDF(Out("plain.pdf"));
-            Assert.Contains("/DA (/HeiseiMin-W3 9.5 Tf)", File.ReadAllText(Out("plain.pdf"), Encoding.Latin1));
+            Assert.Contains("/DA (/MS#20Gothic 9.5 Tf 0 g)", File.ReadAllText(Out("plain.pdf"), Encoding.Latin1));
             Assert.Equal(1, imager.AlternateAnnotFreeText("Helv", 12, new[] { 1.0, 0.5, 0.0 }));
             imager.SavePDF(Out("colour.pdf"));
             string text = File.ReadAllText(Out("colour.pdf"), Encoding.Latin1);

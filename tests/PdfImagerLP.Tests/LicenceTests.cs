@@ -32,6 +32,9 @@ namespace TalvoDor.PdfImagerLP.Tests
             var behind = new Behind();
             Assert.True(behind.Imager.LicenseIsValid());
             Assert.Equal(-1, behind.Imager.Initialize("any key"));
+            // after InitializeWException, errors come in the STC_* style
+            Assert.Throws<ArgumentException>(() => behind.Imager.InitializeWException("any key"));
+            Assert.Equal((int)error.STC_FILE_NOT_EXISTS, behind.Imager.OpenDoc("/nonexistent/file.pdf"));
             Assert.StartsWith("Licensed", behind.Imager.GetLicenseInfo());
             behind.Imager.ShowLicenseInfo();
             behind.Imager.Dispose();

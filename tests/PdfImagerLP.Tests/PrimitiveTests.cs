@@ -131,7 +131,7 @@ namespace TalvoDor.PdfImagerLP.Tests
             Assert.Equal(startxref, prm.GetXrefOffset());
             Assert.Equal(xrefStream ? 0 : 1, prm.IsXrefTable());
             Assert.Equal(xrefStream ? 1 : 0, prm.IsXrefStream(out int num, out int gen));
-            Assert.Equal((xrefStream ? 23 : 0, 0), (num, gen));
+            Assert.Equal((xrefStream ? 26 : 0, 0), (num, gen));
             Assert.Equal(xrefStream ? 1 : 0, prm.IsXrefStream(out num));
             Assert.Equal(xrefStream ? 1 : 0, prm.IsXrefStream());
 
@@ -143,7 +143,7 @@ namespace TalvoDor.PdfImagerLP.Tests
             var nine = Array.Find(entries, e => e.Number == 9);
             Assert.Equal((0, 1, (long)text.IndexOf("\n9 0 obj") + 1), (nine.Generation, nine.Type, nine.Offset));
             Assert.Equal((0, 65535, 0), (entries[0].Number, entries[0].Generation, entries[0].Type));
-            Assert.Equal(xrefStream ? 23 : 22, prm.MaxObjectNumber());
+            Assert.Equal(xrefStream ? 26 : 25, prm.MaxObjectNumber());
             Assert.Equal((1, 0), (prm.IndirectObjectHasStream(9), prm.IndirectObjectHasStream(4u)));
             Assert.Equal((-22, -25), (prm.IndirectObjectHasStream(-1), prm.IndirectObjectHasStream(999)));
             prm.CloseInterface();

@@ -67,12 +67,12 @@ namespace TalvoDor.PdfImagerLP.Tests
         }
 
         // Three pages: 612 x 792 (inherited), 595 x 842 with a crop box, /Rotate 90 and
-        // /UserUnit 2, and 200 x 100; fonts, form fields, annotations, optional content,
-        // metadata and a title.
+        // /UserUnit 2, and 200 x 100 with a form XObject; fonts, form fields, annotations,
+        // optional content, metadata, a title, and a catalog /Version later than the header.
         public static byte[] Sample(bool xrefStream = false)
         {
             var pdf = new TestPdf();
-            pdf.Add("<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [6 0 R 7 0 R] >>"
+            pdf.Add("<< /Type /Catalog /Version /2.0 /Pages 2 0 R /AcroForm << /Fields [6 0 R 7 0 R 23 0 R 24 0 R] >>"
                 + " /OCProperties << /OCGs [10 0 R 11 0 R] /D << /OFF [11 0 R] >> >> /Metadata 12 0 R"
                 + " /ViewerPreferences << /HideToolbar true >> /Names << /EmbeddedFiles << /Names [(a.txt) 20 0 R] >> >> >>");
             pdf.Add("<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R] /Count 3 /MediaBox [0 0 612 792]"
@@ -80,7 +80,7 @@ namespace TalvoDor.PdfImagerLP.Tests
             pdf.Add("<< /Type /Page /Parent 2 0 R /Contents 9 0 R /Annots [8 0 R 19 0 R 6 0 R] >>");
             pdf.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /CropBox [10 20 510 720]"
                 + " /TrimBox [20 30 500 700] /Rotate 90 /UserUnit 2 >>");
-            pdf.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Resources << /Font << /F3 16 0 R /F1 13 0 R >> >> >>");
+            pdf.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Resources << /Font << /F3 16 0 R /F1 13 0 R >> /XObject << /X1 25 0 R >> >> >>");
             pdf.Add("<< /FT /Tx /T (name) /V (Taro) /Subtype /Widget /Rect [0 0 10 10] /P 3 0 R >>");
             pdf.Add("<< /FT /Tx /T (address) /Kids [18 0 R] >>");
             pdf.Add("<< /Type /Annot /Subtype /FreeText /Rect [0 0 100 20] /Contents (note) /DA (/Helv 10 Tf 0 g) >>");
@@ -98,7 +98,23 @@ namespace TalvoDor.PdfImagerLP.Tests
             pdf.Add("<< /Type /Filespec /F (a.txt) /EF << /F 22 0 R >> >>");
             pdf.Add("<< /Title (Sample title) /Author (Tests) >>");
             pdf.AddStream("/Type /EmbeddedFile", "attached");
+            pdf.Add("<< /FT /Btn /T (agree) /V /Yes >>");
+            pdf.Add("<< /FT /Ch /T (pick) /Ff 2097152 /V [(a) (b)] >>");
+            pdf.AddStream("/Type /XObject /Subtype /Form /BBox [0 0 10 10] /Resources << /Font << /F9"
+                + " << /Type /Font /Subtype /Type1 /BaseFont /InForm >> >> >>", "BT /F9 9 Tf (In) Tj ET");
             return pdf.Build(1, 21, xrefStream);
+        }
+
+        // One page, linearized: the linearization dictionary is the first object, and the
+        // first-page section of the cross-reference follows it (in its body, which no reader parses).
+        public static byte[] Linearized()
+        {
+            var pdf = new TestPdf();
+            pdf.Add("<< /Linearized 1 /N 1 >>\nendobj\nxref\n0 0\ntrailer\n<< /Size 5 >>\nstartxref\n0\n%%EOF");
+            pdf.Add("<< /Type /Catalog /Pages 3 0 R >>");
+            pdf.Add("<< /Type /Pages /Kids [4 0 R] /Count 1 >>");
+            pdf.Add("<< /Type /Page /Parent 3 0 R /MediaBox [0 0 100 100] >>");
+            return pdf.Build(2);
         }
 
         // One page of the given size, nothing else.
