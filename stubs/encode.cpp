@@ -7,6 +7,7 @@
 #include <fstream>
 #include <jpeglib.h>
 #include <png.h>
+#include <csetjmp>
 #include <tiffio.h>
 #include <unistd.h>
 
@@ -84,16 +85,31 @@ static int encodePng(const Picture& p, std::string& out)
     return 0;
 }
 
+// libjpeg's errors come back to the caller's setjmp instead of ending the process
+struct JpegError {
+    jpeg_error_mgr mgr;
+    jmp_buf jump;
+};
+
+static void jpegFailed(j_common_ptr c) { longjmp(((JpegError*)c->err)->jump, 1); }
+
 static int encodeJpeg(const Picture& p, int quality, std::string& out)
 {
     jpeg_compress_struct c;
-    jpeg_error_mgr err;
-    c.err = jpeg_std_error(&err);
-    jpeg_create_compress(&c);
+    JpegError err;
+    c.err = jpeg_std_error(&err.mgr);
+    err.mgr.error_exit = jpegFailed;
     unsigned char* mem = nullptr;
     unsigned long size = 0;
-    jpeg_mem_dest(&c, &mem, &size);
     int colours = p.cmyk ? 4 : p.channels - (p.alpha ? 1 : 0);
+    std::vector<unsigned char> row(p.width * colours);
+    if (setjmp(err.jump)) {
+        jpeg_destroy_compress(&c);
+        std::free(mem);
+        return MEMORY_ERROR;
+    }
+    jpeg_create_compress(&c);
+    jpeg_mem_dest(&c, &mem, &size);
     c.image_width = p.width;
     c.image_height = p.height;
     c.input_components = colours;
@@ -101,7 +117,6 @@ static int encodeJpeg(const Picture& p, int quality, std::string& out)
     jpeg_set_defaults(&c);
     jpeg_set_quality(&c, quality > 0 ? quality : setting(JPEG_QUALITY, 75), TRUE);
     jpeg_start_compress(&c, TRUE);
-    std::vector<unsigned char> row(p.width * colours);
     while (c.next_scanline < c.image_height) {
         for (int x = 0; x < p.width; ++x) {
             std::memcpy(&row[x * colours], &p.pixels[((size_t)c.next_scanline * p.width + x) * p.channels], colours);
@@ -264,23 +279,31 @@ bool decodeRgba(const std::string& path, Picture& out)
         return false;
     }
     jpeg_decompress_struct d;
-    jpeg_error_mgr err;
-    d.err = jpeg_std_error(&err);
+    JpegError err;
+    d.err = jpeg_std_error(&err.mgr);
+    err.mgr.error_exit = jpegFailed;
+    Picture read;   // RGB, or CMYK as encodeJpeg writes it
+    if (setjmp(err.jump)) {
+        jpeg_destroy_decompress(&d);
+        std::fclose(f);
+        return false;
+    }
     jpeg_create_decompress(&d);
     jpeg_stdio_src(&d, f);
     jpeg_read_header(&d, TRUE);
-    d.out_color_space = JCS_RGB;
+    read.cmyk = d.jpeg_color_space == JCS_CMYK || d.jpeg_color_space == JCS_YCCK;
+    d.out_color_space = read.cmyk ? JCS_CMYK : JCS_RGB;
     jpeg_start_decompress(&d);
-    out.width = d.output_width;
-    out.height = d.output_height;
-    out.pixels.assign((size_t)out.width * out.height * 4, 255);
-    std::vector<unsigned char> row(out.width * 3);
+    out.width = read.width = d.output_width;
+    out.height = read.height = d.output_height;
+    read.channels = d.output_components;
+    read.pixels.resize((size_t)read.width * read.height * read.channels);
     while (d.output_scanline < d.output_height) {
-        size_t y = d.output_scanline;
-        JSAMPROW r = row.data();
+        JSAMPROW r = &read.pixels[(size_t)d.output_scanline * read.width * read.channels];
         jpeg_read_scanlines(&d, &r, 1);
-        for (int x = 0; x < out.width; ++x) std::memcpy(&out.pixels[(y * out.width + x) * 4], &row[x * 3], 3);
     }
+    out.pixels.resize((size_t)out.width * out.height * 4);
+    for (size_t i = 0; i < (size_t)out.width * out.height; ++i) rgbaAt(read, i, &out.pixels[i * 4]);
     jpeg_finish_decompress(&d);
     jpeg_destroy_decompress(&d);
     std::fclose(f);

@@ -141,6 +141,11 @@ int setPicture(int c, int v1, int v2)
     if (c >= RESOLUTION_DPI && c <= RESOLUTION_YDPI && (v1 < 1 || v1 > 9600)) {
         return INVALID_RESOLUTION;
     }
+    if (c == RESOLUTION_DPI) {
+        // a later resolution sets both directions
+        settings.erase(RESOLUTION_XDPI);
+        settings.erase(RESOLUTION_YDPI);
+    }
     if (c == XY_PIXEL_SIZE_MEM) {
         if (v1 < 0 || v2 < 0) {
             return INVALID_ARG_VALUE;

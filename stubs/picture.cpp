@@ -67,7 +67,6 @@ static int pictureSize(QPDFPageObjectHelper& p, int dpi, int& w, int& h)
     if (int rc = pageSize(p, pw, ph, turned)) return rc;
     double xdpi = dpi > 0 ? dpi : setting(RESOLUTION_XDPI, setting(RESOLUTION_DPI, 72));
     double ydpi = dpi > 0 ? dpi : setting(RESOLUTION_YDPI, setting(RESOLUTION_DPI, 72));
-    if (turned) std::swap(xdpi, ydpi);
     double fw = pw * xdpi / 72, fh = ph * ydpi / 72;
     int sx = setting(PICTURE_XSIZE, 0), sy = setting(PICTURE_YSIZE, 0);
     switch (setting(PICTURE_SIZE_UNIT, 0)) {
@@ -79,6 +78,12 @@ static int pictureSize(QPDFPageObjectHelper& p, int dpi, int& w, int& h)
     if (px > 0 && py > 0) { fw = px; fh = py; }
     else if (px > 0) { fh = fh * px / fw; fw = px; }
     else if (py > 0) { fw = fw * py / fh; fh = py; }
+    int longest = setting(CANVAS_XY, 0);
+    if (longest > 0) {
+        double k = longest / std::max(fw, fh);
+        fw *= k;
+        fh *= k;
+    }
     w = setting(CANVAS_X, 0) > 0 ? setting(CANVAS_X, 0) : std::max(1, (int)std::lround(fw));
     h = setting(CANVAS_Y, 0) > 0 ? setting(CANVAS_Y, 0) : std::max(1, (int)std::lround(fh));
     return 0;

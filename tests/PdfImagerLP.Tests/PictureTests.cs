@@ -50,6 +50,8 @@ namespace TalvoDor.PdfImagerLP.Tests
             Assert.Equal(-13, imager.CreatePict(4, Out("p4.png")));
             Assert.Equal(-14, imager.PageToPict(1, -1, 0, Out("p1.png")));
             Assert.Equal(-15, imager.PageToPict(1, 0, 101, Out("p1.jpg")));
+            imager.SetCanvasSize(70000, 1);
+            Assert.Equal(-20, imager.PageToPict(1, 0, 0, Out("wide.jpg")));
         }
 
         [Fact]
@@ -67,6 +69,16 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.ClearWatermarkData();
             imager.CreatePictBufPage(3, out pixels, out _, out _, out _);
             Assert.All(pixels, p => Assert.Equal(255, p));
+
+            // a CMYK JPEG is painted in its RGB colours
+            imager.SetImageWatermark(RedPng(), 0, 0, 0, 100.0f, 50.0f, 1.0f);
+            imager.SetPictureCMYK();
+            imager.PageToPict(3, 0, 0, Out("cmyk.jpg"));
+            imager.ClearWatermarkData();
+            imager.SetPictureRGB();
+            Assert.Equal(0, imager.SetImageWatermark(Out("cmyk.jpg"), 0, 0, 0, 1.0f, 1.0f, 1.0f));
+            imager.CreatePictBufPage(3, out pixels, out _, out _, out _);
+            Assert.True(pixels[0] > 250 && pixels[1] < 5 && pixels[2] < 5);
         }
 
         [Fact]

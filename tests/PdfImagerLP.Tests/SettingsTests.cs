@@ -112,6 +112,11 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.SetPicture(PictureOpt.ROTATE_PAGE_IMAGE, 90);
             imager.GetPicturePixel(1, out x, out y);
             Assert.Equal((144, 288), (x, y));
+            // an X resolution is the turned picture's width; a later resolution sets both directions
+            imager.SetPicture(PictureOpt.RESOLUTION_XDPI, 72);
+            Assert.Equal((72, 288), (imager.GetPicturePixelX(1), imager.GetPicturePixelY(1)));
+            imager.SetPictureResolution(144);
+            Assert.Equal(144, imager.GetPicturePixelX(1));
             imager.SetPicture(PictureOpt.ROTATE_PAGE_IMAGE, 0);
             imager.SetPictureSize(50, 25, PictureUnit.PICTURE_UNIT_PERCENT);
             imager.GetPicturePixel(1, out x, out y);
@@ -125,6 +130,8 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.SetPicturePixelY(30);
             imager.GetPicturePixel(1, out x, out y);
             Assert.Equal((100, 30), (x, y));
+            imager.SetPicture(PictureOpt.CANVAS_XY, 50);
+            Assert.Equal((50, 15), (imager.GetPicturePixelX(1), imager.GetPicturePixelY(1)));
             imager.SetCanvasSize(400, 300);
             Assert.Equal((400, 300), (imager.GetPicturePixelX(1), imager.GetPicturePixelY(1)));
             imager.CloseDoc();
@@ -211,6 +218,9 @@ namespace TalvoDor.PdfImagerLP.Tests
             Assert.Equal(-63, imager.SetImageWatermark("/nonexistent.png", 0, 0, 0, 1.0f, 1.0f, 1.0f));
             Assert.Equal(-22, imager.SetImageWatermark(png, 0, 0, 2, 1.0f, 1.0f, 1.0f));
             Assert.Equal(-22, imager.SetImageWatermark(png, 0, 0, 0, 1.0f, 1.0f, 1.5f));
+            string damaged = Path.GetTempFileName();
+            File.WriteAllBytes(damaged, new byte[] { 0xFF, 0xD8, 0xFF, 0xC0, 0, 2, 0, 0 });
+            Assert.Equal(-23, imager.SetImageWatermark(damaged, 0, 0, 0, 1.0f, 1.0f, 1.0f));
             Assert.Equal(-22, imager.SetFillTextWatermark("DRAFT", "Helvetica", 0, 0, 0, 12.0f, "red", 0.5f));
             Assert.Equal(-22, imager.SetFillTextWatermark("DRAFT", "Helvetica", 0, 0, 0, 12.0f, "#ff0000", -0.1f));
             Assert.Equal(-22, imager.SetStrokeTextWatermark("COPY", "Helvetica", 0, 0, 3, 12.0f, "#ff0000", 0.5f));
