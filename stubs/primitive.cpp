@@ -12,6 +12,7 @@
 #include <deque>
 #include <mutex>
 #include <set>
+#include <stdexcept>
 
 using namespace standin;
 
@@ -32,8 +33,10 @@ struct Interface {
     std::vector<XrefEntry> xref;
 };
 
-// the handles are numbers never given twice, so that a late second close finds nothing
-std::map<uintptr_t, std::unique_ptr<Interface>> interfaces;
+// the handles are numbers never given twice, so that a late second close finds nothing; never
+// destroyed, like the open document: at exit, qpdf's own statics may be gone before an interface
+std::map<uintptr_t, std::unique_ptr<Interface>>& interfaces
+    = *new std::map<uintptr_t, std::unique_ptr<Interface>>();
 uintptr_t lastHandle = 0;
 std::mutex interfacesLock;
 
@@ -78,11 +81,41 @@ std::string text(QPDFObjectHandle o, bool pretty, int depth = 0)
     return depth == 0 && o.isIndirect() ? o.unparseResolved() : o.unparse();
 }
 
-// the decoded data; ascii: bytes that are not printable shown as '.'
+// a stream whose filters qpdf does not all decode: its stored bytes, through each filter in
+// turn up to the first that qpdf can't decode
+std::string partlyDecoded(QPDFObjectHandle o)
+{
+    auto raw = o.getRawStreamData();
+    std::string data((const char*)raw->getBuffer(), raw->getSize());
+    QPDFObjectHandle filters = o.getDict().getKey("/Filter"), parms = o.getDict().getKey("/DecodeParms");
+    QPDF scratch;
+    scratch.emptyPDF();
+    for (int i = 0; filters.isArray() && i < filters.getArrayNItems(); ++i) {
+        QPDFObjectHandle one = QPDFObjectHandle::newStream(&scratch);
+        // copied as text: the scratch stream takes no objects of the document's
+        QPDFObjectHandle parm
+            = QPDFObjectHandle::parse(parms.isArray() ? parms.getArrayItem(i).unparseResolved() : "null");
+        one.replaceStreamData(data, QPDFObjectHandle::parse(filters.getArrayItem(i).unparse()), parm);
+        try {
+            auto b = one.getStreamData(qpdf_dl_specialized);
+            data.assign((const char*)b->getBuffer(), b->getSize());
+        } catch (std::exception&) {
+            break;
+        }
+    }
+    return data;
+}
+
+// the decoded data, as far as it decodes; ascii: bytes that are not printable shown as '.'
 std::string streamData(QPDFObjectHandle o, bool ascii)
 {
-    auto b = o.getStreamData();
-    std::string data((const char*)b->getBuffer(), b->getSize());
+    std::string data;
+    try {
+        auto b = o.getStreamData(qpdf_dl_specialized);
+        data.assign((const char*)b->getBuffer(), b->getSize());
+    } catch (std::exception&) {
+        data = partlyDecoded(o);
+    }
     if (ascii) {
         for (auto& c : data) {
             if ((c < 0x20 || c > 0x7e) && c != '\n' && c != '\r' && c != '\t') c = '.';
@@ -119,6 +152,81 @@ bool isXrefTable(Interface* I)
 {
     long long at = startxref(I);
     return at >= 0 && I->bytes.compare(at, 4, "xref") == 0;
+}
+
+// the rows of a cross-reference stream; a free entry's offset is the next free object number
+void streamRows(QPDFObjectHandle x, std::map<int, XrefEntry>& entries)
+{
+    QPDFObjectHandle d = x.getDict(), w = d.getKey("/W"), index = d.getKey("/Index");
+    int w0 = w.getArrayItem(0).getIntValueAsInt(), w1 = w.getArrayItem(1).getIntValueAsInt();
+    int w2 = w.getArrayItem(2).getIntValueAsInt();
+    std::vector<long long> ranges = { 0, d.getKey("/Size").getIntValue() };
+    if (index.isArray()) {
+        ranges.clear();
+        for (auto& i : index.aitems()) ranges.push_back(i.getIntValue());
+    }
+    auto data = x.getStreamData();
+    const unsigned char* at = data->getBuffer();
+    const unsigned char* end = at + data->getSize();
+    auto field = [&](int width, long long absent) {
+        long long v = width ? 0 : absent;
+        for (int i = 0; i < width; ++i) v = v << 8 | *at++;
+        return v;
+    };
+    for (size_t r = 0; r + 1 < ranges.size(); r += 2) {
+        for (long long i = 0; i < ranges[r + 1] && at + w0 + w1 + w2 <= end; ++i) {
+            int number = (int)(ranges[r] + i);
+            int type = (int)field(w0, 1);
+            long long f2 = field(w1, 0), f3 = field(w2, 0);
+            entries.insert({ number, { number, type == 2 ? 0 : (int)f3, type, f2 } });
+        }
+    }
+}
+
+// the file's own cross-reference, free entries too: each section from startxref on through
+// /Prev, where the newer section's entry for an object wins
+std::vector<XrefEntry> fileXref(Interface* I)
+{
+    std::map<int, XrefEntry> entries;
+    std::set<long long> seen;
+    try {
+        for (long long at = startxref(I); at >= 0 && at < (long long)I->bytes.size() && seen.insert(at).second;) {
+            const char* p = I->bytes.c_str() + at;
+            char* end;
+            QPDFObjectHandle trailer;
+            if (I->bytes.compare(at, 4, "xref") == 0) {
+                for (p += 4;;) {
+                    long first = std::strtol(p, &end, 10);
+                    if (end == p) break;
+                    long count = std::strtol(end, &end, 10);
+                    for (long i = 0; i < count; ++i) {
+                        long long offset = std::strtoll(end, &end, 10);
+                        int generation = (int)std::strtol(end, &end, 10);
+                        while (*end == ' ') ++end;
+                        if (*end != 'n' && *end != 'f') throw std::runtime_error("damaged cross-reference table");
+                        int number = (int)(first + i), type = *end++ == 'n';
+                        entries.insert({ number, { number, generation, type, offset } });
+                    }
+                    p = end;
+                }
+                size_t t = I->bytes.find("trailer", at), s = I->bytes.find("startxref", t);
+                trailer = QPDFObjectHandle::parse(&I->pdf, I->bytes.substr(t + 7, s - t - 7));
+            } else {
+                int number = (int)std::strtol(p, &end, 10);
+                QPDFObjectHandle x = I->pdf.getObjectByID(number, (int)std::strtol(end, nullptr, 10));
+                if (!x.isStream()) break;
+                streamRows(x, entries);
+                trailer = x.getDict();
+            }
+            QPDFObjectHandle prev = trailer.getKey("/Prev");
+            at = prev.isInteger() ? prev.getIntValue() : -1;
+        }
+    } catch (std::exception&) {
+        entries.clear();
+    }
+    std::vector<XrefEntry> xref;
+    for (auto& e : entries) xref.push_back(e.second);
+    return xref;
 }
 
 QPDFObjectHandle indirect(Interface* I, unsigned number)
@@ -187,11 +295,15 @@ EXPORT void* PrmOpenInterfaceA(const char* path, const char* password)
     try {
         I->pdf.setSuppressWarnings(true);
         I->pdf.processMemoryFile(path, I->bytes.data(), I->bytes.size(), password ? password : "");
-        I->xref.push_back({ 0, 65535, 0, 0 });
-        for (auto& e : I->pdf.getXRefTable()) {
-            bool inStream = e.second.getType() == 2;
-            I->xref.push_back({ e.first.getObj(), e.first.getGen(), e.second.getType(),
-                                inStream ? e.second.getObjStreamNumber() : e.second.getOffset() });
+        I->xref = fileXref(I.get());
+        if (I->xref.empty()) {
+            // the file's sections can't be read: the table that qpdf rebuilt
+            I->xref.push_back({ 0, 65535, 0, 0 });
+            for (auto& e : I->pdf.getXRefTable()) {
+                bool inStream = e.second.getType() == 2;
+                I->xref.push_back({ e.first.getObj(), e.first.getGen(), e.second.getType(),
+                                    inStream ? e.second.getObjStreamNumber() : e.second.getOffset() });
+            }
         }
     } catch (std::exception&) {
         return nullptr;
@@ -245,7 +357,7 @@ EXPORT int PrmStringStream(void* h, unsigned number, char** data)
     return stringOf(I, o.isInitialized() && o.isStream() ? streamData(o, false) : "", data);
 }
 
-static int showString(int rc, char* data) { return rc > 0 ? show(data) : rc; }
+static int showString(int rc, char* data) { return rc > 0 ? show(std::string(data, rc)) : rc; }
 
 EXPORT int PrmShowXref(void* h) { char* d; return showString(PrmStringXref(h, &d), d); }
 EXPORT int PrmShowTrailer(void* h, int pretty) { char* d; return showString(PrmStringTrailer(h, pretty, &d), d); }

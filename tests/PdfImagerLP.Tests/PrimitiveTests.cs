@@ -76,15 +76,15 @@ namespace TalvoDor.PdfImagerLP.Tests
                 WithStream(true), WithStream(false),
                 prm.StringStream(9), prm.StringStream(9u), prm.StringObjectHandle(page, false, false, true)) + "\n";
             Assert.Equal(expected, shown);
+            // every byte of a stream that holds a NUL
+            Assert.Equal("AB\0CD tail\n", Captured(() => prm.ShowStream(26)));
             prm.CloseInterface();
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void StringsGiveTheObjectsText(bool xrefStream)
+        [Fact]
+        public void StringsGiveTheObjectsText()
         {
-            var prm = Open(xrefStream, out _);
+            var prm = Open(false, out _);
             Assert.Contains("/Root 1 0 R", prm.StringTrailer());
             Assert.Contains("\n  /Root 1 0 R\n", prm.StringTrailer(true));
             Assert.True(prm.StringCatalog(false, out string catalog) > 0);
@@ -101,8 +101,6 @@ namespace TalvoDor.PdfImagerLP.Tests
             Assert.Equal("BT /F1 12 Tf 72 720 Td (Hello) Tj ET", stream);
             prm.StringStream(9u, out stream);
             Assert.Equal("BT /F1 12 Tf 72 720 Td (Hello) Tj ET", stream);
-            Assert.True(prm.StringXref(out string xref) > 0);
-            Assert.StartsWith(xrefStream ? "xref stream\n0 65535 f 0\n" : "xref\n0 65535 f 0\n", xref);
 
             var contents = prm.ObjectHandleDictionaryByString(prm.ObjectHandlePage(1), "Contents");
             Assert.Equal("9 0 R", prm.StringObjectHandle(contents));
@@ -131,9 +129,11 @@ namespace TalvoDor.PdfImagerLP.Tests
             Assert.Equal(startxref, prm.GetXrefOffset());
             Assert.Equal(xrefStream ? 0 : 1, prm.IsXrefTable());
             Assert.Equal(xrefStream ? 1 : 0, prm.IsXrefStream(out int num, out int gen));
-            Assert.Equal((xrefStream ? 26 : 0, 0), (num, gen));
+            Assert.Equal((xrefStream ? 28 : 0, 0), (num, gen));
             Assert.Equal(xrefStream ? 1 : 0, prm.IsXrefStream(out num));
             Assert.Equal(xrefStream ? 1 : 0, prm.IsXrefStream());
+            Assert.True(prm.StringXref(out string xref) > 0);
+            Assert.StartsWith(xrefStream ? "xref stream\n0 65535 f 0\n" : "xref\n0 65535 f 0\n", xref);
 
             PrmDocumentXref[] entries = xrefStream ? null : prm.XrefTable();
             Assert.Equal(xrefStream ? 0 : -24, prm.XrefStream(out PrmDocumentXref[] fromStream));
@@ -143,7 +143,9 @@ namespace TalvoDor.PdfImagerLP.Tests
             var nine = Array.Find(entries, e => e.Number == 9);
             Assert.Equal((0, 1, (long)text.IndexOf("\n9 0 obj") + 1), (nine.Generation, nine.Type, nine.Offset));
             Assert.Equal((0, 65535, 0), (entries[0].Number, entries[0].Generation, entries[0].Type));
-            Assert.Equal(xrefStream ? 26 : 25, prm.MaxObjectNumber());
+            var free = Array.Find(entries, e => e.Number == 27);
+            Assert.Equal((27, 1, 0, 0L), (free.Number, free.Generation, free.Type, free.Offset));
+            Assert.Equal(xrefStream ? 28 : 27, prm.MaxObjectNumber());
             Assert.Equal((1, 0), (prm.IndirectObjectHasStream(9), prm.IndirectObjectHasStream(4u)));
             Assert.Equal((-22, -25), (prm.IndirectObjectHasStream(-1), prm.IndirectObjectHasStream(999)));
             prm.CloseInterface();
@@ -211,6 +213,9 @@ namespace TalvoDor.PdfImagerLP.Tests
             Assert.Equal(changed, bytes);
             Assert.Equal(0, prm.ObjectHandleSetStream(contents, changed, 5));
             Assert.Equal("BT /F", prm.ObjectHandleGetStream(contents));
+            // decoded as far as qpdf decodes: hexadecimal, but not DCT
+            prm.ObjectHandleGetStream(prm.ObjectHandleIndirect(26), out bytes);
+            Assert.Equal(Encoding.ASCII.GetBytes("AB\0CD tail"), bytes);
 
             var page = prm.ObjectHandlePage(1);
             Assert.Equal(-22, prm.ObjectHandleGetStream(page, out bytes));

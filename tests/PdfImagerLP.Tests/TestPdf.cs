@@ -4,8 +4,8 @@ using System.Text;
 
 namespace TalvoDor.PdfImagerLP.Tests
 {
-    // Writes the small PDFs that the tests need: objects numbered from 1 in the order added,
-    // with a cross-reference table, or a cross-reference stream.
+    // Writes the small PDFs that the tests need: objects numbered from 1 in the order added
+    // (a null body leaves its number free), with a cross-reference table, or a cross-reference stream.
     public class TestPdf
     {
         private readonly List<string> objects = new List<string>();
@@ -27,23 +27,26 @@ namespace TalvoDor.PdfImagerLP.Tests
             var offsets = new List<int>();
             foreach (var body in objects)
             {
-                offsets.Add(text.Length);
-                text.Append(offsets.Count).Append(" 0 obj\n").Append(body).Append("\nendobj\n");
+                offsets.Add(body == null ? -1 : text.Length);
+                if (body != null)
+                {
+                    text.Append(offsets.Count).Append(" 0 obj\n").Append(body).Append("\nendobj\n");
+                }
             }
             string trailer = "/Size " + (objects.Count + (xrefStream ? 2 : 1)) + " /Root " + root + " 0 R"
                 + (info > 0 ? " /Info " + info + " 0 R" : "");
             int xref = text.Length;
             if (xrefStream)
             {
-                var rows = new StringBuilder("0000000000");
+                var rows = new StringBuilder("0000000000ffff");
                 foreach (int offset in offsets)
                 {
-                    rows.Append("01").Append(offset.ToString("x8"));
+                    rows.Append(offset < 0 ? "00000000000001" : "01" + offset.ToString("x8") + "0000");
                 }
-                rows.Append("01").Append(xref.ToString("x8"));
+                rows.Append("01").Append(xref.ToString("x8")).Append("0000");
                 string hex = rows.ToString();
                 text.Append(objects.Count + 1).Append(" 0 obj\n<< /Type /XRef ").Append(trailer)
-                    .Append(" /W [1 4 0] /Filter /ASCIIHexDecode /Length ").Append(hex.Length + 1)
+                    .Append(" /W [1 4 2] /Filter /ASCIIHexDecode /Length ").Append(hex.Length + 1)
                     .Append(" >>\nstream\n").Append(hex).Append(">\nendstream\nendobj\n");
             }
             else
@@ -51,7 +54,7 @@ namespace TalvoDor.PdfImagerLP.Tests
                 text.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
                 foreach (int offset in offsets)
                 {
-                    text.Append(offset.ToString("D10")).Append(" 00000 n \n");
+                    text.Append(offset < 0 ? "0000000000 00001 f \n" : offset.ToString("D10") + " 00000 n \n");
                 }
                 text.Append("trailer\n<< ").Append(trailer).Append(" >>\n");
             }
@@ -67,8 +70,9 @@ namespace TalvoDor.PdfImagerLP.Tests
         }
 
         // Three pages: 612 x 792 (inherited), 595 x 842 with a crop box, /Rotate 90 and
-        // /UserUnit 2, and 200 x 100 with a form XObject; fonts, form fields, annotations,
-        // optional content, metadata, a title, and a catalog /Version later than the header.
+        // /UserUnit 2, and 200 x 100 with a form XObject and an image that qpdf does not decode;
+        // fonts, form fields, annotations, optional content, metadata, a title, a catalog
+        // /Version later than the header, and a free object number (27).
         public static byte[] Sample(bool xrefStream = false)
         {
             var pdf = new TestPdf();
@@ -80,7 +84,7 @@ namespace TalvoDor.PdfImagerLP.Tests
             pdf.Add("<< /Type /Page /Parent 2 0 R /Contents 9 0 R /Annots [8 0 R 19 0 R 6 0 R] >>");
             pdf.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /CropBox [10 20 510 720]"
                 + " /TrimBox [20 30 500 700] /Rotate 90 /UserUnit 2 >>");
-            pdf.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Resources << /Font << /F3 16 0 R /F1 13 0 R >> /XObject << /X1 25 0 R >> >> >>");
+            pdf.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Resources << /Font << /F3 16 0 R /F1 13 0 R >> /XObject << /X1 25 0 R /Im1 26 0 R >> >> >>");
             pdf.Add("<< /FT /Tx /T (name) /V (Taro) /Subtype /Widget /Rect [0 0 10 10] /P 3 0 R >>");
             pdf.Add("<< /FT /Tx /T (address) /Kids [18 0 R] >>");
             pdf.Add("<< /Type /Annot /Subtype /FreeText /Rect [0 0 100 20] /Contents (note) /DA (/Helv 10 Tf 0 g) >>");
@@ -102,6 +106,9 @@ namespace TalvoDor.PdfImagerLP.Tests
             pdf.Add("<< /FT /Ch /T (pick) /Ff 2097152 /V [(a) (b)] >>");
             pdf.AddStream("/Type /XObject /Subtype /Form /BBox [0 0 10 10] /Resources << /Font << /F9"
                 + " << /Type /Font /Subtype /Type1 /BaseFont /InForm >> >> >>", "BT /F9 9 Tf (In) Tj ET");
+            pdf.AddStream("/Type /XObject /Subtype /Image /Width 10 /Height 1 /ColorSpace /DeviceGray"
+                + " /BitsPerComponent 8 /Filter [/ASCIIHexDecode /DCTDecode]", "4142004344207461696C>");
+            pdf.Add(null);
             return pdf.Build(1, 21, xrefStream);
         }
 
