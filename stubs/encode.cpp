@@ -121,6 +121,7 @@ static int encodeJpeg(const Picture& p, int quality, std::string& out)
         for (int x = 0; x < p.width; ++x) {
             std::memcpy(&row[x * colours], &p.pixels[((size_t)c.next_scanline * p.width + x) * p.channels], colours);
         }
+        if (p.cmyk) for (auto& v : row) v = 255 - v;   // stored inverted, as the Adobe marker says
         JSAMPROW r = row.data();
         jpeg_write_scanlines(&c, &r, 1);
     }
@@ -282,7 +283,7 @@ bool decodeRgba(const std::string& path, Picture& out)
     JpegError err;
     d.err = jpeg_std_error(&err.mgr);
     err.mgr.error_exit = jpegFailed;
-    Picture read;   // RGB, or CMYK as encodeJpeg writes it
+    Picture read;   // RGB, or CMYK as ink values
     if (setjmp(err.jump)) {
         jpeg_destroy_decompress(&d);
         std::fclose(f);
@@ -302,6 +303,7 @@ bool decodeRgba(const std::string& path, Picture& out)
         JSAMPROW r = &read.pixels[(size_t)d.output_scanline * read.width * read.channels];
         jpeg_read_scanlines(&d, &r, 1);
     }
+    if (read.cmyk && d.saw_Adobe_marker) for (auto& v : read.pixels) v = 255 - v;
     out.pixels.resize((size_t)out.width * out.height * 4);
     for (size_t i = 0; i < (size_t)out.width * out.height; ++i) rgbaAt(read, i, &out.pixels[i * 4]);
     jpeg_finish_decompress(&d);

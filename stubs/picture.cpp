@@ -647,6 +647,7 @@ static int imagePdf(const std::vector<int>& pages, int dpi, int quality, const s
                 pic.bitonal = false;
                 encode({ pic }, JPEG, quality, data);
                 image.replaceStreamData(data, QPDFObjectHandle::newName("/DCTDecode"), QPDFObjectHandle::newNull());
+                if (colours == 4) dict.replaceKey("/Decode", QPDFObjectHandle::parse("[1 0 1 0 1 0 1 0]"));
             } else {
                 image.replaceStreamData(data, QPDFObjectHandle::newNull(), QPDFObjectHandle::newNull());
             }
