@@ -2961,6 +2961,7 @@ namespace TalvoDor.PdfImagerLP
             MulticastDelegate fnc
         )
         {
+            _callbackFunc = fnc;
             return MlpSetCallbackFunc((int)mode, opt, fnc);
         }
 
@@ -2991,8 +2992,7 @@ namespace TalvoDor.PdfImagerLP
             bool enableFlag
         )
         {
-            _pagePictCreated = new PagePictCreatedCB(PagePictCreated);
-            SetCallbackFunc(CallbackMode.PAGE_PICT_CREATED_CB, 0, _pagePictCreated);
+            SetCallbackFunc(CallbackMode.PAGE_PICT_CREATED_CB, 0, new PagePictCreatedCB(PagePictCreated));
 
             SetPicture(PictureOpt.PAGE_PICT_CREATED_ENABLE_CALLBACK, enableFlag ? 1 : 0);
 
@@ -3057,7 +3057,8 @@ namespace TalvoDor.PdfImagerLP
 
         #region IDisposable Support
         private bool _disposed = false;
-        private PagePictCreatedCB _pagePictCreated;
+        // ネイティブ側が保持するコールバックを GC に回収させない
+        private MulticastDelegate _callbackFunc;
 
         public void Dispose()
         {

@@ -130,6 +130,7 @@ namespace TalvoDor.PdfImagerLP
 		public void CloseInterface()
 		{
 			PrmCloseInterface(handle);
+			GC.SuppressFinalize(this);
 		}
 
 		// write document to file with specified path

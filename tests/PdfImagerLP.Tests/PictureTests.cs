@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Xunit;
 
@@ -237,6 +238,12 @@ namespace TalvoDor.PdfImagerLP.Tests
             }
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Register(List<int> heard)
+        {
+            imager.SetCallback((index, page, error) => heard.Add(page), false);
+        }
+
         [Fact]
         public void CallbacksHearEachPage()
         {
@@ -253,6 +260,14 @@ namespace TalvoDor.PdfImagerLP.Tests
             imager.CreatePict(2, Out("two.png"));
             Assert.Equal(3, heard.Count);
             imager.SetPicture(PictureOpt.ONE_PAGE_CREATED_CALLBACK_ENABLE, false);
+
+            // a delegate that the caller drops is still heard after a garbage collection
+            var dropped = new List<int>();
+            Register(dropped);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            imager.CreateTiffMulti("3,1", Out("multi.tif"));
+            Assert.Equal(new[] { 3, 1 }, dropped);
 
             // a subclass hears through its PagePictCreated, whose delegate the garbage collector keeps
             var listening = new Listening();
