@@ -554,7 +554,7 @@ namespace TalvoDor.PdfImagerLP
         MLP_NOT_INITIALIZED = -2,
 
         MLP_INIT_FILE_OPEN_ERROR = -3,
-        MLP_INITATA_LOAD_ERROR = -3,
+        MLP_INIT_DATA_LOAD_ERROR = -3,
 
         MLP_LICENSE_ERROR = -4,
 
@@ -564,7 +564,7 @@ namespace TalvoDor.PdfImagerLP
 
         MLP_FILE_IS_NOT_PDF = -7,
 
-        MLP_FILE_NOTECRYPTED = -8,
+        MLP_FILE_NOT_DECRYPTED = -8,
 
         MLP_FILE_NOT_OPENED = -9,
 
@@ -585,7 +585,7 @@ namespace TalvoDor.PdfImagerLP
 
         MLP_TOO_LARGE_PIXEL = -17,
 
-        MLPRAW_ERROR = -18,
+        MLP_DRAW_ERROR = -18,
 
         MLP_MEMORY_ERROR = -20,
 
@@ -597,11 +597,11 @@ namespace TalvoDor.PdfImagerLP
 
         MLP_INVALID_CMD = -24,
 
-        MLP_NOATA = -25,
+        MLP_NO_DATA = -25,
 
         MLP_FAIL_TO_GET_PAGE = -27,
 
-        MLP_INVALIDATA = -30,
+        MLP_INVALID_DATA = -30,
 
         MLP_NO_LICENSE_KEY = -31,
 
