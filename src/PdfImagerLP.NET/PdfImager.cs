@@ -1034,15 +1034,15 @@ namespace TalvoDor.PdfImagerLP
         {
             switch (opt)
             {
-                case 1201: // PDF_VERSION
-                case 1202: // ENCRYPTED_KEY_LENGTH
-                case 1203: // HAS_FORM
-                case 1205: // HAS_COMMENT
-                case 1207: // HAS_EMBEDDED_FILE
-                case 1214: // DISPLAY_TITLEBAR_FLAG
-                case 1215: // HIDE_TOOLBAR_FLAG                                                          
-                case 1216: // HIDE_MENUBAR_FLAG
-                case 1217: // ACCESS_REQUIRE_PASSWORD_FLAG
+                case (int)DocumentOpt.PDF_VERSION:
+                case (int)DocumentOpt.ENCRYPTED_KEY_LENGTH:
+                case (int)DocumentOpt.HAS_FORM:
+                case (int)DocumentOpt.HAS_COMMENT:
+                case (int)DocumentOpt.HAS_EMBEDDED_FILE:
+                case (int)DocumentOpt.DISPLAY_TITLEBAR_FLAG:
+                case (int)DocumentOpt.HIDE_TOOLBAR_FLAG:
+                case (int)DocumentOpt.HIDE_MENUBAR_FLAG:
+                case (int)DocumentOpt.ACCESS_REQUIRE_PASSWORD_FLAG:
                     return true;
                 default:
                     return false;
@@ -1053,8 +1053,8 @@ namespace TalvoDor.PdfImagerLP
         {
             switch (opt)
             {
-                case 1211: // FILE_NAME
-                case 1218: // LOCAL_PATH
+                case (int)DocumentOpt.FILE_NAME:
+                case (int)DocumentOpt.LOCAL_PATH:
                     return true;
                 default:
                     return false;
@@ -1090,7 +1090,7 @@ namespace TalvoDor.PdfImagerLP
             if (!this.CanReturnInt(opt))
             {
                 val = 0;
-                return -2147483626;
+                return (int)error.STC_INVALID_ARG_VALUE;
             }
 
             return MlpGetDocumentInfo(opt, out val);
@@ -1106,7 +1106,7 @@ namespace TalvoDor.PdfImagerLP
             if (!this.CanReturnInt((int)opt))
             {
                 val = 0;
-                return -2147483626;
+                return (int)error.STC_INVALID_ARG_VALUE;
             }
 
             return MlpGetDocumentInfo((int)opt, out val);
@@ -1123,7 +1123,7 @@ namespace TalvoDor.PdfImagerLP
 
             if (!this.CanReturnChar((int)opt))
             {
-                return -2147483626;
+                return (int)error.STC_INVALID_ARG_VALUE;
             }
 
             IntPtr v = IntPtr.Zero;
@@ -1314,7 +1314,7 @@ namespace TalvoDor.PdfImagerLP
             {
                 return MlpSetPicture((int)opt, val1, val2);
             }
-            return -24;
+            return (int)error.MLP_INVALID_CMD;
         }
 
         public int SetPicture(PictureOpt opt, float val)
@@ -1670,7 +1670,7 @@ namespace TalvoDor.PdfImagerLP
             IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(OcgData)) * count);
             if (ptr == IntPtr.Zero)
             {
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
             IntPtr pdata = (IntPtr.Size == 8) ? new IntPtr(ptr.ToInt64()) : new IntPtr(ptr.ToInt32());
             for (int i = 0; i < count; ++i)
@@ -2049,14 +2049,14 @@ namespace TalvoDor.PdfImagerLP
 
             Int32 rc = MlpPageToPictDataA(pageNumber, dpi, quality, outputFormat, out size, out pixels);
             if (rc != 0) { return rc; }
-            if (pixels == System.IntPtr.Zero) { return -20; }
+            if (pixels == System.IntPtr.Zero) { return (int)error.MLP_MEMORY_ERROR; }
             try
             {
                 data = new byte[size];
             }
             catch
             {
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             Marshal.Copy(pixels, data, 0, (int)size);
@@ -2088,14 +2088,14 @@ namespace TalvoDor.PdfImagerLP
             Int32 rc = MlpPageToPictDataA(pageNumber, dpi, quality, outputFormat, out s, out pixels);
             size = (uint)s;
             if (rc != 0) { return rc; }
-            if (pixels == System.IntPtr.Zero) { return -20; }
+            if (pixels == System.IntPtr.Zero) { return (int)error.MLP_MEMORY_ERROR; }
             try
             {
                 data = new byte[(int)size];
             }
             catch
             {
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             Marshal.Copy(pixels, data, 0, (int)size);
@@ -2224,7 +2224,7 @@ namespace TalvoDor.PdfImagerLP
 
             if (pdata == IntPtr.Zero)
             {
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             pixels = pdata;
@@ -2290,7 +2290,7 @@ namespace TalvoDor.PdfImagerLP
 
             if (pdata == IntPtr.Zero)
             {
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             Int32 len = width * height * nOfColors;
@@ -2300,7 +2300,7 @@ namespace TalvoDor.PdfImagerLP
             }
             catch
             {
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             Marshal.Copy(pdata, pixels, 0, len);
@@ -2331,7 +2331,7 @@ namespace TalvoDor.PdfImagerLP
             {
                 pixels = null;
                 MlpUnlock();
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             return MlpGetPictFromMemIndexWithSize(index, pixels, datasize, out width, out height, out nOfColors, out pageNumber);
@@ -2360,7 +2360,7 @@ namespace TalvoDor.PdfImagerLP
             {
                 pixels = null;
                 MlpUnlock();
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             int tmp;
@@ -2389,7 +2389,7 @@ namespace TalvoDor.PdfImagerLP
             {
                 pixels = null;
                 MlpUnlock();
-                return -20;
+                return (int)error.MLP_MEMORY_ERROR;
             }
 
             return MlpGetPictFromMemPageWithSize(pageNumber, pixels, datasize, out width, out height, out nOfColors);
@@ -2742,7 +2742,7 @@ namespace TalvoDor.PdfImagerLP
         {
             if (colorValue.Length < 0 || colorValue.Length > 4)
             {
-                return -22;
+                return (int)error.MLP_INVALID_ARG_VALUE;
             }
 
             float[] colorValues = new float[colorValue.Length];
@@ -3023,12 +3023,12 @@ namespace TalvoDor.PdfImagerLP
             get
             {
                 Int32 flag = 0;
-                MlpGetLibraryInfo(58, out flag);
+                MlpGetLibraryInfo((int)PictureOpt.BIGTIFF_CREATION_FLAG, out flag);
                 return flag;
             }
             set
             {
-                MlpSetPicture(58, value);
+                MlpSetPicture((int)PictureOpt.BIGTIFF_CREATION_FLAG, value);
             }
         }
 

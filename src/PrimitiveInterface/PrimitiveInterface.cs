@@ -345,7 +345,7 @@ namespace TalvoDor.PdfImagerLP
         {
 			if (objectNumber > 0)
 				return PrmIndirectObjectHasStream(handle, (uint)objectNumber);
-			return -22;
+			return (int)error.MLP_INVALID_ARG_VALUE;
         }
 		// return xref offset
 		public int GetXrefOffset()
@@ -488,7 +488,7 @@ namespace TalvoDor.PdfImagerLP
 			}
 			catch(OutOfMemoryException)
 			{
-				return -20;
+				return (int)error.MLP_MEMORY_ERROR;
 			}
 			Marshal.Copy(data, 0, valData, (int)len);
 			int rVal = PrmObjectHandleSetStream(handle, objectHandle._handle, valData, len);
