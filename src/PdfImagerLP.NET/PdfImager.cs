@@ -845,7 +845,7 @@ namespace TalvoDor.PdfImagerLP
             Int32 rv = MlpUninitialize();
             if (rv != 0)
             {
-                throw (new InvalidOperationException("無効なメソッドです。 (" + ((Int32)rv).ToString("X") + ")"));
+                throw (new InvalidOperationException("無効なメソッドです。 (" + rv.ToString("X") + ")"));
             }
         }
 
@@ -993,7 +993,7 @@ namespace TalvoDor.PdfImagerLP
 
         public int OpenMemDoc(byte[] data, uint len, string password = null)
         {
-            return MlpOpenMemDocA(data, (UInt32)len, password);
+            return MlpOpenMemDocA(data, len, password);
         }
 
         /// <summary>ファイルのオープン。(所有者用パスワードと利用者用のパスワード)</summary>
@@ -1004,7 +1004,7 @@ namespace TalvoDor.PdfImagerLP
         /// <returns></returns>
         public int OpenMemDoc(byte[] data, uint len, string ownerPassword, string userPassword)
         {
-            return MlpOpenMemDoc0A(data, (UInt32)len, ownerPassword, userPassword);
+            return MlpOpenMemDoc0A(data, len, ownerPassword, userPassword);
         }
 
         /// <summary>ファイルのオープン。(利用制限つき)</summary>
@@ -1015,7 +1015,7 @@ namespace TalvoDor.PdfImagerLP
         /// <returns></returns>
         public int OpenMemDocUsage(byte[] data, uint len, string password, int usage)
         {
-            return MlpOpenMemDocUsage(data, (UInt32)len, password, usage);
+            return MlpOpenMemDocUsage(data, len, password, usage);
         }
 
         /// <summary>ファイルをクローズする</summary>
@@ -1024,7 +1024,7 @@ namespace TalvoDor.PdfImagerLP
             Int32 rv = MlpCloseDoc();
             if (rv != 0)
             {
-                throw (new InvalidOperationException("無効なメソッドです。 (" + ((Int32)rv).ToString("X") + ")"));
+                throw (new InvalidOperationException("無効なメソッドです。 (" + rv.ToString("X") + ")"));
             }
         }
 
@@ -1624,7 +1624,7 @@ namespace TalvoDor.PdfImagerLP
                 return null;
             }
 
-            IntPtr p = (IntPtr.Size == 8) ? new IntPtr(dp.ToInt64()) : new IntPtr(dp.ToInt32());
+            IntPtr p = dp;
             for (int i = 0; i < count; ++i)
             {
                 datam[i] = (OcgData)Marshal.PtrToStructure(p, typeof(OcgData));
@@ -1651,7 +1651,7 @@ namespace TalvoDor.PdfImagerLP
                 return null;
             }
 
-            IntPtr a = (IntPtr.Size == 8) ? new IntPtr(ptr.ToInt64()) : new IntPtr(ptr.ToInt32());
+            IntPtr a = ptr;
             for (int i = 0; i < count; ++i)
             {
                 datam[i] = (OcgUsage)Marshal.PtrToStructure(a, typeof(OcgUsage));
@@ -1672,7 +1672,7 @@ namespace TalvoDor.PdfImagerLP
             {
                 return (int)error.MLP_MEMORY_ERROR;
             }
-            IntPtr pdata = (IntPtr.Size == 8) ? new IntPtr(ptr.ToInt64()) : new IntPtr(ptr.ToInt32());
+            IntPtr pdata = ptr;
             for (int i = 0; i < count; ++i)
             {
                 Marshal.StructureToPtr(data[i], pdata, true);
@@ -2822,7 +2822,7 @@ namespace TalvoDor.PdfImagerLP
                 FontList_i data = (FontList_i)Marshal.PtrToStructure(pfont, typeof(FontList_i));
                 fls[i] = new FontList(data.embedFlg,
                                       data.type,
-                                      Marshal.PtrToStringAnsi((IntPtr)(Int64)data.u8Name));
+                                      Marshal.PtrToStringAnsi((IntPtr)data.u8Name));
 
                 pfont = IntPtr.Add(pfont, Marshal.SizeOf(data));
             }

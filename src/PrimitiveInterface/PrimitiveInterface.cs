@@ -383,7 +383,7 @@ namespace TalvoDor.PdfImagerLP
 				return rVal;
 			}
 			objAry = new PrmDocumentXref[rVal];
-			IntPtr ptr = new IntPtr(retHandle.ToInt64());
+			IntPtr ptr = retHandle;
 			for (int i = 0; i < rVal; i++, ptr = (IntPtr)((Int64)ptr + Marshal.SizeOf(typeof(PrmDocumentXref_s))))
 			{
 				objAry[i] = new PrmDocumentXref();
@@ -409,7 +409,7 @@ namespace TalvoDor.PdfImagerLP
 				return rVal;
 			}
 			objAry = new PrmDocumentXref[rVal];
-			IntPtr ptr = new IntPtr(retHandle.ToInt64());
+			IntPtr ptr = retHandle;
 			for (int i = 0; i < rVal; i++, ptr = (IntPtr)((Int64)ptr + Marshal.SizeOf(typeof(PrmDocumentXref_s))))
 			{
 				objAry[i] = new PrmDocumentXref();
@@ -575,7 +575,6 @@ namespace TalvoDor.PdfImagerLP
 		// return reference generation
 		public int ObjectHandleReferenceToGeneration(PrmObjectHandle objectHandle)
         {
-			PrmObjectHandle tmpHand = new PrmObjectHandle();
 			return PrmObjectHandleReferenceToGeneration(handle, objectHandle._handle);
         }
 		// return object handle to reference object
